@@ -1,6 +1,5 @@
-// Does the host's part: loads the game content, starts the plugin as BepInEx does, and plays the Void Fiend entering its corrupt state.
+// Does the host's part: loads the content, starts the plugin as BepInEx does, and enters the corrupt state.
 using System;
-using System.IO;
 using EntityStates.VoidSurvivor.CorruptMode;
 using RoR2;
 using RoR2.Skills;
@@ -11,7 +10,7 @@ using Plugin = VoidFiendTweaks.VoidFiendTweaks;
 
 DLC1Content.Load();
 Plugin plugin = new GameObject().AddComponent<Plugin>();
-Console.WriteLine($"Settings file: {Path.GetFullPath(plugin.Config.ConfigFilePath)}");
+Console.WriteLine($"Settings file: {plugin.Config.ConfigFilePath}");
 
 foreach (EntityStateMachine machine in Plugin.fiendBodyPrefab.GetComponent<NetworkStateMachine>().stateMachines)
 {
@@ -21,9 +20,9 @@ SkillDef flood = Addressables.LoadAssetAsync<SkillDef>("RoR2/DLC1/VoidSurvivor/C
 Console.WriteLine($"Flood runs on: {flood.activationStateMachineName}");
 
 VoidSurvivorController meter = Plugin.controller;
-Console.WriteLine($"Meter: per void item {meter.minimumCorruptionPerVoidItem}, full heal {meter.corruptionForFullHeal}, full damage {meter.corruptionForFullDamage}, "
-    + $"per second in combat {meter.corruptionPerSecondInCombat}, out of combat {meter.corruptionPerSecondOutOfCombat}, "
-    + $"fraction per second while corrupted {meter.corruptionFractionPerSecondWhileCorrupted}, per crit {meter.corruptionPerCrit}");
+Console.WriteLine($"Meter: void item {meter.minimumCorruptionPerVoidItem}, full heal {meter.corruptionForFullHeal}, full damage {meter.corruptionForFullDamage}, "
+    + $"in combat {meter.corruptionPerSecondInCombat}/s, out of combat {meter.corruptionPerSecondOutOfCombat}/s, "
+    + $"corrupted {meter.corruptionFractionPerSecondWhileCorrupted}/s, crit {meter.corruptionPerCrit}");
 
 NetworkServer.active = true;
 new CorruptMode { gameObject = Plugin.fiendBodyPrefab }.OnEnter();
@@ -31,7 +30,7 @@ foreach (BlastAttack blast in BlastAttack.fired)
 {
     Console.WriteLine($"Blast: damage {blast.baseDamage}, radius {blast.radius}, {blast.damageType}, team {blast.teamIndex}, effect index {(int)blast.impactEffect}");
 }
-foreach (var buff in Plugin.fiendBody.timedBuffs)
+foreach ((BuffDef buff, float duration) in Plugin.fiendBody.timedBuffs)
 {
-    Console.WriteLine($"Speed buff: {buff.Value} s");
+    Console.WriteLine($"Speed buff: {duration} s");
 }

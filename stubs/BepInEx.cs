@@ -8,7 +8,6 @@ using UnityEngine;
 
 namespace BepInEx
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
         public string GUID;
@@ -52,7 +51,6 @@ namespace BepInEx.Configuration
             ConfigFilePath = path;
         }
 
-        // Returns the value stored under [section] in the file, else writes the description and default there.
         public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
         {
             List<string> lines = File.Exists(ConfigFilePath) ? new List<string>(File.ReadAllLines(ConfigFilePath)) : new List<string>();

@@ -40,11 +40,11 @@ namespace RoR2
     {
         public float damage;
         public float crit;
-        public List<KeyValuePair<BuffDef, float>> timedBuffs = new List<KeyValuePair<BuffDef, float>>();
+        public List<(BuffDef buff, float duration)> timedBuffs = new List<(BuffDef buff, float duration)>();
 
         public void AddTimedBuff(BuffDef buffDef, float duration)
         {
-            timedBuffs.Add(new KeyValuePair<BuffDef, float>(buffDef, duration));
+            timedBuffs.Add((buffDef, duration));
         }
     }
 
@@ -122,7 +122,6 @@ namespace RoR2
             public static BuffDef KillMoveSpeed = new BuffDef();
         }
 
-        // Stores the Void Fiend's assets under the addresses the game loads them from.
         public static void Load()
         {
             GameObject body = new GameObject();
@@ -168,7 +167,6 @@ namespace EntityStates
     {
         private static readonly System.Random random = new System.Random();
 
-        // The object the state runs on.
         public GameObject gameObject;
 
         public CharacterBody characterBody => gameObject.GetComponent<CharacterBody>();

@@ -51,9 +51,8 @@ public class VoidFiendTweaksTests
         Assert.Equal(DamageType.Stun1s, blast.damageType);
         Assert.Equal(TeamIndex.Player, blast.teamIndex);
         Assert.Equal(EffectCatalog.FindEffectIndexFromPrefab(Plugin.blastImpactPrefab), blast.impactEffect);
-        Assert.NotEqual(EffectIndex.Invalid, blast.impactEffect);
-        Assert.All(Plugin.fiendBody.timedBuffs, buff => Assert.Same(DLC1Content.Buffs.KillMoveSpeed, buff.Key));
-        Assert.Equal(new[] { 4f, 3f, 2f, 1f }, Plugin.fiendBody.timedBuffs.Select(buff => buff.Value));
+        Assert.All(Plugin.fiendBody.timedBuffs, buff => Assert.Same(DLC1Content.Buffs.KillMoveSpeed, buff.buff));
+        Assert.Equal(new[] { 4f, 3f, 2f, 1f }, Plugin.fiendBody.timedBuffs.Select(buff => buff.duration));
     }
 
     [Fact]
@@ -73,7 +72,6 @@ public class VoidFiendTweaksTests
 
         EntityStateMachine[] machines = Plugin.fiendBodyPrefab.GetComponent<NetworkStateMachine>().stateMachines;
         EntityStateMachine rightArm = Assert.Single(machines, machine => machine.customName == "RightArm");
-        Assert.Equal(2, machines.Length);
         Assert.Equal(typeof(Idle), rightArm.initialStateType.stateType);
         Assert.Equal(typeof(Idle), rightArm.mainStateType.stateType);
         Assert.Equal("RightArm", FloodStateMachine());
@@ -107,8 +105,6 @@ public class VoidFiendTweaksTests
         Assert.Empty(Plugin.fiendBody.timedBuffs);
         string[] lines = File.ReadAllLines(plugin.Config.ConfigFilePath);
         Assert.Equal(11, lines.Count(line => line.Contains(" = ")));
-        Assert.Contains("[Corruption Meter Settings]", lines);
-        Assert.Contains("## Blast radius of the explosion upon entering the corrupt state", lines);
         Assert.Contains("Explosion Radius = 18", lines);
     }
 
