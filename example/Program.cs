@@ -14,7 +14,7 @@ Console.WriteLine($"Settings file: {plugin.Config.ConfigFilePath}");
 
 foreach (EntityStateMachine machine in Plugin.fiendBodyPrefab.GetComponent<NetworkStateMachine>().stateMachines)
 {
-    Console.WriteLine($"State machine {machine.customName}, main state {machine.mainStateType.stateType?.Name}");
+    Console.WriteLine($"State machine {machine.customName}, main state {machine.mainStateType.stateType.Name}");
 }
 SkillDef flood = Addressables.LoadAssetAsync<SkillDef>("RoR2/DLC1/VoidSurvivor/ChargeMegaBlaster.asset").WaitForCompletion();
 Console.WriteLine($"Flood runs on: {flood.activationStateMachineName}");
